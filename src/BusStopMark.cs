@@ -47,4 +47,20 @@ public class BusStopMark : MonoBehaviour
     void OnDisable()
     {
     }
+
+    void OnTriggerEnter(Collider other)
+    {
+        if (busStop != null && other.GetComponentInParent<Vehicle>() == GameController.GetInstance().currentVehicle)
+        {
+            GameController.GetInstance().currentVehicle.ActivateTrigger();
+        }
+    }
+
+    void OnTriggerExit(Collider other)
+    {
+        if (busStop != null && other.GetComponentInParent<Vehicle>() == GameController.GetInstance().currentVehicle)
+        {
+            GameController.GetInstance().currentVehicle.DeactivateTrigger();
+        }
+    }
 }

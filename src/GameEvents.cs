@@ -1,5 +1,5 @@
 using UnityEngine;
-using LineTasks;
+using static LineTasks;
 
 /// <summary>
 /// Central relay. Callers invoke a method here and every static subscriber receives it.

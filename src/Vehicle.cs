@@ -287,7 +287,6 @@ public class Vehicle : MonoBehaviour {
 	
 	private void HandleOnBusStopDone(float time, int coins) {
 		PassangerEnterClear();
-		triggersActive = 0;
 		_onBusStop = false;
 	}
 	
@@ -536,16 +535,15 @@ public class Vehicle : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Leaving even one trigger ends the stop at a non-terminal: the exit event and BusStopDone
-	/// fire with the line time still remaining and 0 coins. The &gt;= 0 check is always true after
-	/// the reset, since the count is never driven negative here.
+	/// Leaving even one trigger ends the stop at a non-terminal: the exit event fires, and a stop
+	/// not paid yet gets BusStopDone with the line time still remaining and 0 coins.
 	/// </summary>
 	public void DeactivateTrigger() {
 		if(triggersActive > 0) {
-			triggersActive--;
+			triggersActive = 0;
 			if(!GameController.GetInstance().currentBusStop.isTerminal) {
 				GameEvents.GetInstance().VehicleExitBusStop(this);
-				if(_currentPassangersEntering >= 0) {
+				if(_onBusStop) {
 					_currentPassangersEntering = 0;
 					// t is the line's time minus the controller's elapsed time. For example, a 300
 					// s line at 120 s elapsed gives 180.

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class MGDevice {
+
+    public static UnityEngine.Rendering.GraphicsDeviceType graphicsApi {
+        get { return SystemInfo.graphicsDeviceType; }
+    }
+}

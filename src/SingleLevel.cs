@@ -1,0 +1,5 @@
+[System.Serializable]
+public class SingleLevel {
+    public bool unlocked;
+    public int checkpointsNumber;
+}

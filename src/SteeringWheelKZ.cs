@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SteeringWheelKZ : MonoBehaviour {
+
+    public float currentAngle;
+}

@@ -1,0 +1,5 @@
+public enum TrafficLightColor {
+    Red,
+    Green,
+    Yellow
+}

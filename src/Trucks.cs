@@ -1,0 +1,6 @@
+public class Trucks {
+
+    public enum TruckTypes {
+        BUS
+    }
+}

@@ -232,7 +232,9 @@ public class GameScene
     TrafficLight TrafficLight(string name, Vector3 position)
     {
         TrafficLight light = Add<TrafficLight>(name, lightController.transform, position);
-        Make("StreetCollider", light.transform).layer = LayerMask.NameToLayer("StreetCollider");
+        GameObject street = Make("StreetCollider", light.transform);
+        street.layer = LayerMask.NameToLayer("StreetCollider");
+        street.AddComponent<BoxCollider>().isTrigger = true;
         return light;
     }
 

@@ -279,6 +279,7 @@ public class LinesPanel : MonoBehaviour {
         foreach (var item in uiList) {
             if (item != null) Destroy(item.gameObject);
         }
+        uiList.Clear();
 
         List<BusLine> lines = LinesManager.GetInstance().GetLines().ToList<BusLine>();
 

@@ -1,0 +1,141 @@
+using UnityEngine;
+using Xunit;
+
+public class FareTests : LineScene
+{
+    [Theory]
+    [InlineData(100, 100, 80, 0)]
+    [InlineData(205, 85, 0, -25)]
+    [InlineData(700, 0, 0, -520)]
+    public void AStopPaysEveryTicketLessOnePerStartedTenSecondsLate(float clock, int coins, float early, float late)
+    {
+        StartLine();
+        for (int i = 0; i < 2000 && game.time < clock; i++) Time.Step(0.5f);
+        Arrive(scene.stops[0]);
+        Board();
+        scene.Tap("DOORCLOSE");
+        Assert.Equal(new[] { coins }, paid);
+        Assert.Equal(coins, scene.lines.coins);
+        Assert.Equal(early, scene.lines.early, 1.0);
+        Assert.Equal(late, scene.lines.late, 1.0);
+        panel.SelectLine();
+        Assert.Equal(0, scene.lines.coins + scene.lines.early + scene.lines.late);
+    }
+}
+
+public class PenaltyTests : LineScene
+{
+    TrafficLight north { get { return scene.lightController.lightSet1[0]; } }
+    TrafficLight east { get { return scene.lightController.lightSet2[0]; } }
+
+    void Pass(TrafficLight light)
+    {
+        scene.bus.gameObject.SendMessage("OnTriggerEnter", light.GetComponentInChildren<BoxCollider>());
+    }
+
+    void WaitFor(TrafficLight light, TrafficLightColor color)
+    {
+        for (int i = 0; i < 40 && light.currentColor != color; i++) Time.Step(0.5f);
+    }
+
+    [Fact]
+    public void RedLightsAndEachObstacleOnceCostSatisfactionWithRidersAboard()
+    {
+        StartLine();
+        Arrive(scene.stops[0]);
+        Board();
+        WaitFor(north, TrafficLightColor.Red);
+        Pass(north);
+        Pass(east);
+        GameObject car = scene.ai.GetComponentInChildren<MGAIController>().gameObject;
+        Hit(car);
+        Hit(car);
+        GameObject road = GameScene.Make("Road", scene.lights.transform);
+        road.tag = "Ground";
+        Hit(road);
+        Assert.Equal(70, game.satisfaction);
+        for (int i = 0; i < 4; i++) Pass(north);
+        Assert.Equal(0, game.satisfaction);
+        Assert.Equal(500, scene.lines.lights);
+        Assert.Equal(200, scene.lines.fares);
+        WaitFor(east, TrafficLightColor.Red);
+        Pass(east);
+        Assert.Equal(600, scene.lines.lights);
+    }
+
+    [Fact]
+    public void WithoutALineTheWalletPaysAndWithoutRidersNothingIsLost()
+    {
+        PlayerPrefs.SetInt("coins_1", 1000);
+        WaitFor(north, TrafficLightColor.Red);
+        Pass(north);
+        Hit(scene.ai.gameObject);
+        Assert.Equal(700, MGPaymentSystem.getInstance().getCoins());
+        StartLine();
+        WaitFor(north, TrafficLightColor.Red);
+        Pass(north);
+        Hit(scene.garage.gameObject);
+        Assert.Equal(100, game.satisfaction);
+        Assert.Equal(700, MGPaymentSystem.getInstance().getCoins());
+        Assert.Equal(100, scene.lines.lights);
+        Assert.Equal(200, scene.lines.fares);
+    }
+}
+
+public class ClockTests : LineScene
+{
+    [Fact]
+    public void ClockRunsDuringALineStopsWhileBoardingAndSatisfactionRecoversToTheMaximum()
+    {
+        GameScene.Frames(5);
+        Assert.Equal(0, game.time);
+        StartLine();
+        Arrive(scene.stops[0]);
+        scene.Tap("DOOROPEN");
+        float atDoor = game.time;
+        Assert.Equal(2, atDoor, 0.2);
+        GameScene.Frames(2);
+        Assert.Equal(atDoor, game.time);
+        WaitBoarded();
+        GameScene.Frames(10);
+        Assert.Equal(atDoor + 10, game.time, 0.2);
+        Hit(scene.ai.gameObject);
+        GameScene.Frames(50);
+        Assert.Equal(95, game.satisfaction, 0.2);
+        GameScene.Frames(100, 1);
+        Assert.Equal(100, game.satisfaction);
+    }
+}
+
+public class KneelingTests : LineScene
+{
+    [Theory]
+    [InlineData("DOORCLOSE", "PLATFORMIN", "SUSPENSION")]
+    [InlineData("SUSPENSION", "DOORCLOSE", "PLATFORMIN")]
+    [InlineData("PLATFORMIN", "SUSPENSION", "DOORCLOSE")]
+    public void KneelAndPlatformPayOnlyOnceEverythingIsClosed(string first, string second, string last)
+    {
+        Vehicle bus = scene.bus;
+        StartLine();
+        Arrive(scene.stops[0]);
+        scene.Tap("SUSPENSION");
+        GameScene.Frames(2);
+        Assert.All(bus.doors, d => Assert.True(d.isLowered));
+        Assert.All(bus.movableWheels, w => Assert.Equal(0.02f, w.suspensionTravel, 3));
+        Assert.True(bus.GetComponent<Rigidbody>().isKinematic);
+        scene.Tap("PLATFORMOUT");
+        Assert.Equal("PlatformOpen", bus.platform.currentState);
+        Assert.True(bus.doors[1].isPlatformOpen && !bus.doors[0].isPlatformOpen);
+        Board();
+        scene.Tap(first);
+        scene.Tap(second);
+        Assert.Empty(paid);
+        scene.Tap(last);
+        Assert.Equal(new[] { 100 }, paid);
+        GameScene.Frames(2);
+        Assert.All(bus.movableWheels, w => Assert.Equal(0.12f, w.suspensionTravel, 3));
+        Assert.False(bus.GetComponent<Rigidbody>().isKinematic);
+        Assert.All(bus.doors, d => Assert.False(d.isLowered || d.isPlatformOpen || d.isOpen));
+        Assert.Equal("PlatformClose", bus.platform.currentState);
+    }
+}

@@ -95,6 +95,7 @@ public class GameScene
         ui.timeLostPanel = Make("TimeLostPanel", t);
         ui.collisionLostPanel = Make("CollisionLostPanel", t);
         ui.redLightPanel = Make("RedLightPanel", t);
+        foreach (GameObject panel in new[] { ui.pausePanel, ui.onPositionPanel, ui.progressBar, ui.endPanel, ui.timeLostPanel, ui.collisionLostPanel, ui.redLightPanel }) panel.SetActive(false);
         ui.stars = new[] { Make("Star1", t), Make("Star2", t), Make("Star3", t) };
         ui.passangersText = Label("Passengers", t);
         ui.timerText = Label("Timer", t);

@@ -288,6 +288,9 @@ public class Vehicle : MonoBehaviour {
 	private void HandleOnBusStopDone(float time, int coins) {
 		PassangerEnterClear();
 		_onBusStop = false;
+		if(isActive) {
+			Activate();
+		}
 	}
 	
 	private void HandleOnVehicleEnterBusStop(Vehicle vehicle) {

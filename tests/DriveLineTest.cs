@@ -40,6 +40,7 @@ public class DriveLineTest : IDisposable
         Assert.All(riders, r => Assert.True(r.isSitting));
         scene.Tap("DOORCLOSE");
         Assert.Equal(100, paid);
+        Assert.True(scene.bus.vehicleCtrl.enabled);
         scene.ExitZone(first);
         Assert.Same(scene.stops[1], game.currentBusStop);
         Assert.False(first.collider.activeSelf);

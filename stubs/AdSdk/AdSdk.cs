@@ -3,7 +3,7 @@
 using System;
 using System.Collections.Generic;
 
-public enum AdSdkType { NONE, OPPO, VIVO, HUAWEI }
+public enum AdSdkType { NONE, OPPO, VIVO }
 
 public class SochoSdk
 {

@@ -1,5 +1,5 @@
 // Stand-in for the store's billing service: nothing is bought, and the listener hears nothing.
-public enum Store { GOOGLE, APPLE, AMAZON }
+public enum Store { GOOGLE, APPLE }
 
 public class MGPaymentListener
 {

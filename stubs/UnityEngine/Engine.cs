@@ -29,7 +29,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Space, Escape, Return }
+    public enum KeyCode { None, Space }
 
     public static class Input
     {
@@ -90,15 +90,11 @@ namespace UnityEngine
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
         public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); }
         public static void DeleteAll() { values.Clear(); }
-        public static void Save() { }
         public static void SetInt(string key, int value) { values[key] = value; }
         public static void SetFloat(string key, float value) { values[key] = value; }
-        public static void SetString(string key, string value) { values[key] = value; }
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
         public static float GetFloat(string key, float defaultValue = 0) { return Get(key, defaultValue); }
-        public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 
         static T Get<T>(string key, T defaultValue)
         {
@@ -110,7 +106,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
     }
 
@@ -260,7 +255,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum GraphicsDeviceType { Null, Direct3D11, OpenGLES3, Metal, Vulkan }
+    public enum GraphicsDeviceType { Null, Metal, Vulkan }
 }
 
 namespace UnityEngine.SceneManagement

@@ -206,8 +206,6 @@ namespace UnityEngine
         public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
         public static float Ceil(float f) { return (float)Math.Ceiling(f); }
         public static int Max(int a, int b) { return Math.Max(a, b); }
-        public static float Max(float a, float b) { return Math.Max(a, b); }
-        public static float Abs(float f) { return Math.Abs(f); }
     }
 
     public struct Color
@@ -225,7 +223,6 @@ namespace UnityEngine
         public static Color red { get { return new Color(1, 0, 0); } }
         public static Color green { get { return new Color(0, 1, 0); } }
         public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } }
-        public static Color white { get { return new Color(1, 1, 1); } }
     }
 
     public static class Random

@@ -139,3 +139,29 @@ public class KneelingTests : LineScene
         Assert.Equal("PlatformClose", bus.platform.currentState);
     }
 }
+
+public class StopZoneTests : LineScene
+{
+    [Theory]
+    [InlineData(true, 100)]
+    [InlineData(false, 0)]
+    public void LeavingAStopEndsItOnceAndTheNextStopNeedsBothTriggers(bool board, int fare)
+    {
+        StartLine();
+        Arrive(scene.stops[0]);
+        if (board)
+        {
+            Board();
+            scene.Tap("DOORCLOSE");
+        }
+        scene.ExitZone(scene.stops[0]);
+        Assert.Equal(new[] { fare }, paid);
+        Assert.Same(scene.stops[1], game.currentBusStop);
+        GameScene.Frames(2);
+        Collider[] triggers = { scene.busTriggers[0].GetComponent<Collider>(), scene.busTriggers[1].GetComponent<Collider>() };
+        scene.stops[1].collider.SendMessage("OnTriggerEnter", triggers[0]);
+        Assert.False(scene.bus._onBusStop);
+        scene.stops[1].collider.SendMessage("OnTriggerEnter", triggers[1]);
+        Assert.True(scene.bus._onBusStop);
+    }
+}

@@ -86,9 +86,9 @@ namespace UnityEngine
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject clone = source.CloneTree(null, map);
             clone.name = source.name + "(Clone)";
-            foreach (Object o in map.Values.ToList())
+            foreach (KeyValuePair<Object, Object> pair in map.ToList())
             {
-                if (o is Component && !(o is Transform)) Engine.CopyFields((Component)o, map);
+                if (pair.Key is Component && !(pair.Key is Transform)) Engine.CopyFields((Component)pair.Key, (Component)pair.Value, map);
             }
             if (clone.activeSelf) clone.Activate();
             return (T)map[original];
@@ -528,9 +528,8 @@ namespace UnityEngine
         /// <summary>
         /// Copies the serialized fields of the original into a clone, as Instantiate does.
         /// </summary>
-        internal static void CopyFields(Component copy, Dictionary<Object, Object> map)
+        internal static void CopyFields(Component original, Component copy, Dictionary<Object, Object> map)
         {
-            Component original = (Component)map.First(p => p.Value == copy).Key;
             for (Type t = original.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component) && t != null; t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

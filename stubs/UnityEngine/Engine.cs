@@ -15,7 +15,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float timeScale = 1;
         public static int frameCount { get; private set; }
-        public static float time { get { return (float)total; } }
 
         /// <summary>
         /// Host call: runs one frame that lasts the given real seconds (Start, Update, coroutines).

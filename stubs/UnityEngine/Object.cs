@@ -184,11 +184,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            return components.FirstOrDefault(type.IsInstanceOfType);
-        }
-
         public T GetComponentInChildren<T>()
         {
             T[] all = GetComponentsInChildren<T>();
@@ -343,7 +338,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
         public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
@@ -505,8 +499,6 @@ namespace UnityEngine
                     if ((co.waitingOn is WaitForEndOfFrame) != endOfFrame) continue;
                     WaitForSeconds wait = co.waitingOn as WaitForSeconds;
                     if (wait != null && Time.total < co.resumeAt - 1e-5) continue;
-                    Coroutine inner = co.waitingOn as Coroutine;
-                    if (inner != null && !inner.done) continue;
                     Advance(co);
                 }
                 mb.coroutines.RemoveAll(c => c.done);

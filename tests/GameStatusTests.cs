@@ -23,10 +23,7 @@ public class GameStatusTests : IDisposable
     public static void StartLine(GameScene scene)
     {
         scene.game.SetSlot(scene.game.gameProfiles.profiles[0]);
-        scene.linesPanel.Show();
-        GameScene.Frames(0.5f);
-        scene.Tap(scene.linesPanel.levelsContent.GetComponentInChildren<UILine>());
-        scene.linesPanel.SelectLine();
+        LineScene.SelectLine(scene);
     }
 
     static bool Shown(string panel)

@@ -23,16 +23,29 @@ public abstract class LineScene : IDisposable
 
     protected void OpenMenu()
     {
-        panel.Show();
-        GameScene.Frames(0.5f);
+        OpenMenu(scene);
     }
 
     protected void StartLine()
     {
-        OpenMenu();
-        scene.Tap(panel.levelsContent.GetComponentInChildren<UILine>());
-        panel.SelectLine();
+        SelectLine(scene);
         GameScene.Frames(2);
+    }
+
+    static void OpenMenu(GameScene scene)
+    {
+        scene.linesPanel.Show();
+        GameScene.Frames(0.5f);
+    }
+
+    /// <summary>
+    /// The player opens the route menu, taps the line's card and starts it.
+    /// </summary>
+    public static void SelectLine(GameScene scene)
+    {
+        OpenMenu(scene);
+        scene.Tap(scene.linesPanel.levelsContent.GetComponentInChildren<UILine>());
+        scene.linesPanel.SelectLine();
     }
 
     protected void Arrive(BusStop stop)

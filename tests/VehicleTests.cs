@@ -62,14 +62,6 @@ public class VehicleTests : IDisposable
         return v;
     }
 
-    void SelectLine()
-    {
-        scene.linesPanel.Show();
-        GameScene.Frames(0.5f);
-        scene.Tap(scene.linesPanel.levelsContent.GetComponentInChildren<UILine>());
-        scene.linesPanel.SelectLine();
-    }
-
     [Fact]
     public void LightSetsStartOppositeAdvanceEveryTimerAndRestartWithTheGame()
     {
@@ -213,7 +205,7 @@ public class VehicleTests : IDisposable
         List<float> reported = new List<float>();
         TruckEvents.FuelAction onFuel = reported.Add;
         TruckEvents.OnFuelChangedAction += onFuel;
-        SelectLine();
+        LineScene.SelectLine(scene);
         Assert.Equal((120f, 120f, 10f), (bus.tank.tankCapacity, bus.GetFuel(), other.GetFuel()));
         bus.UpdateFuel();
         bus.SetFuel(30);

@@ -8,7 +8,7 @@ public class GameProfiles {
     public class GameProfile {
         public int profileNumber;
         public int coins;
-        public int currentTruck;
+        public int currentTruck = 1;
         public int cameraView;
         public int level = 1;
 

@@ -975,8 +975,8 @@ public class Vehicle : MonoBehaviour {
 		if (this != GameController.GetInstance ().currentVehicle)
 			return;
 		if(wipers != null) {
-			wipers.ResetTrigger("StopWiper");
-			wipers.SetTrigger("StartWiper");
+			wipers.ResetTrigger("StopWipers");
+			wipers.SetTrigger("StartWipers");
 		}
 	}
 	
@@ -985,8 +985,8 @@ public class Vehicle : MonoBehaviour {
 			return;
 		
 		if(wipers != null) {
-			wipers.ResetTrigger("StartWiper");
-			wipers.SetTrigger("StopWiper");
+			wipers.ResetTrigger("StartWipers");
+			wipers.SetTrigger("StopWipers");
 		}
 	}
 

@@ -138,17 +138,18 @@ public class VehicleTests : IDisposable
     }
 
     [Fact]
-    public void WiperEventsReachTheCurrentBusAnimator()
+    public void WiperEventsAndHudWipersWorkOnePairOfTriggersOnTheCurrentBus()
     {
         Animator wipers = scene.bus.wipers;
+        Func<(bool, bool)> state = () => (wipers.GetBool("StartWipers"), wipers.GetBool("StopWipers"));
         GameEvents.GetInstance().VehicleWipersTurnOn(scene.bus);
-        Assert.True(wipers.GetBool("StartWipers"));
-        GameEvents.GetInstance().VehicleWipersTurnOff(scene.bus);
-        Assert.Equal((false, true), (wipers.GetBool("StartWipers"), wipers.GetBool("StopWipers")));
-        HudEvents.TurnOnWipers();
-        Assert.True(wipers.GetBool("StartWiper"));
+        Assert.Equal((true, false), state());
         HudEvents.TurnOffWipers();
-        Assert.Equal((false, true), (wipers.GetBool("StartWiper"), wipers.GetBool("StopWiper")));
+        Assert.Equal((false, true), state());
+        HudEvents.TurnOnWipers();
+        Assert.Equal((true, false), state());
+        GameEvents.GetInstance().VehicleWipersTurnOff(scene.bus);
+        Assert.Equal((false, true), state());
     }
 
     [Fact]
@@ -194,7 +195,7 @@ public class VehicleTests : IDisposable
         other.SwitchLights();
         TruckEvents.OnLightsChangedAction -= onLights;
         HudEvents.TurnOnWipers();
-        Assert.Equal((Vehicle.LightsTypes.NONE, 0, false), (other.lightsType, changes, other.wipers.GetBool("StartWiper")));
+        Assert.Equal((Vehicle.LightsTypes.NONE, 0, false), (other.lightsType, changes, other.wipers.GetBool("StartWipers")));
     }
 
     [Fact]
@@ -242,9 +243,8 @@ public class VehicleTests : IDisposable
     [InlineData(1, 19, false)]
     [InlineData(1, 20, true)]
     [InlineData(0, 0, true)]
-    public void WindshieldHidesOnlyInCameraViewOneUnderTwentyCollisions(int view, int collisions, bool shown)
+    public void WindshieldOfAFreshProfileHidesOnlyInCameraViewOneUnderTwentyCollisions(int view, int collisions, bool shown)
     {
-        scene.game.currentProfile.currentTruck = 1;
         scene.game.currentProfile.cameraView = view;
         scene.garage.buses[0].collisions = collisions;
         scene.bus.ShowWindShield();

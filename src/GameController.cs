@@ -248,7 +248,7 @@ public class GameController : MonoBehaviour
 	/// </summary>
 	private void HandleOnBusLineSelected(BusLine busLine)
 	{
-		currentLine = busLine;
+		currentLevel = currentLine = busLine;
 		isTimeActive = true;
 		time = 0;
 		lineMaxPassangers = 0;
@@ -256,6 +256,7 @@ public class GameController : MonoBehaviour
 		isReturningToTerminal = false;
 
 		MGAnalytics.getInstance().LogEvent("Game", "Start", busLine.busName, 1L);
+		changeStatus(status.RUNNING);
 
 	}
 

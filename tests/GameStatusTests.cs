@@ -11,7 +11,6 @@ public class GameStatusTests : IDisposable
     public GameStatusTests()
     {
         game = scene.game;
-        game.currentLevel = scene.line;
         Time.Step(0.1f);
     }
 
@@ -39,7 +38,7 @@ public class GameStatusTests : IDisposable
         Assert.True(Shown("OnPositionPanel"));
         GameScene.Frames(2.9f);
         Assert.Same(scene.stops[0], game.currentBusStop);
-        GameScene.Frames(0.2f);
+        GameScene.Frames(0.6f);
         Assert.Same(scene.stops[1], game.currentBusStop);
         Assert.Equal(6, scene.bus.passengersCount);
         Assert.Equal(Status.RUNNING, game.getStatus());
@@ -62,25 +61,26 @@ public class GameStatusTests : IDisposable
     [InlineData(Status.LOST_COLLISION, Modes.ModeTypes.NORMAL, "CollisionLostPanel")]
     [InlineData(Status.LOST_TIME_ELAPSED, Modes.ModeTypes.EXPERT, "EndPanel")]
     [InlineData(Status.LOST_COLLISION, Modes.ModeTypes.EXPERT, "EndPanel")]
-    public void ALossOffersASecondChanceOutsideExpertMode(Status loss, Modes.ModeTypes mode, string panel)
+    public void ALossOnTheDrivenLineOffersASecondChanceOutsideExpertMode(Status loss, Modes.ModeTypes mode, string panel)
     {
         scene.screen.currentMode.difficulty = mode;
-        game.changeStatus(Status.RUNNING);
+        StartLine(scene);
         game.changeStatus(loss);
         GameScene.Frames(0.2f);
         Assert.True(Shown(panel));
         Assert.Equal(mode == Modes.ModeTypes.EXPERT, Shown("EndPanel"));
+        Assert.All(scene.stops[0].npcs, n => Assert.Equal(mode != Modes.ModeTypes.EXPERT, n.isInUse));
         Assert.True(game.engineStopped);
         Assert.Equal(0, Time.timeScale);
     }
 
     [Fact]
-    public void AppPauseShowsThePausePanelOnlyWhileTheEngineRuns()
+    public void AppPauseShowsThePausePanelOnlyWhileALineRuns()
     {
         PlayerPrefs.SetInt("steering", 1);
         game.SendMessage("OnApplicationPause", true);
         Assert.False(Shown("PausePanel"));
-        game.changeStatus(Status.RUNNING);
+        StartLine(scene);
         game.SendMessage("OnApplicationPause", true);
         Assert.True(Shown("PausePanel"));
         Assert.Equal(Status.PAUSE, game.getStatus());

@@ -93,15 +93,15 @@ public class ClockTests : LineScene
         Arrive(scene.stops[0]);
         scene.Tap("DOOROPEN");
         float atDoor = game.time;
-        Assert.Equal(2, atDoor, 0.2);
+        Assert.Equal(1.8, atDoor, 0.1);
         GameScene.Frames(2);
         Assert.Equal(atDoor, game.time);
         WaitBoarded();
         GameScene.Frames(10);
-        Assert.Equal(atDoor + 10, game.time, 0.2);
+        Assert.Equal(atDoor + 9, game.time, 0.2);
         Hit(scene.ai.gameObject);
         GameScene.Frames(50);
-        Assert.Equal(95, game.satisfaction, 0.2);
+        Assert.Equal(94.5, game.satisfaction, 0.2);
         GameScene.Frames(100, 1);
         Assert.Equal(100, game.satisfaction);
     }

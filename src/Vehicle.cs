@@ -855,7 +855,7 @@ public class Vehicle : MonoBehaviour {
 					// Raising pays out only if no door or platform is still open. With two doors
 					// open and the bus lowered, buttonPressed is 3, and only the last of the three
 					// closing actions triggers AddPassangerMoney.
-					if(_currentPassangersEntering == 0 && buttonPressed == 0) {
+					if(_onBusStop && _currentPassangersEntering == 0 && buttonPressed == 0) {
 						GameController.GetInstance().AddPassangerMoney();
 					}
 				
@@ -891,9 +891,9 @@ public class Vehicle : MonoBehaviour {
 						_doorsOpen--;
 						buttonPressed--;
 
-						// Door closing pays only when all doors are shut, nobody is mid-entry or
-						// mid-exit, and the bus is neither lowered nor has its platform out.
-						if(_doorsOpen == 0 && _currentPassangersExiting == 0 && _currentPassangersEntering == 0 && buttonPressed == 0) {
+						// Door closing pays only at a stop when all doors are shut, nobody is
+						// mid-entry or mid-exit, and the bus is neither lowered nor has its platform out.
+						if(_onBusStop && _doorsOpen == 0 && _currentPassangersExiting == 0 && _currentPassangersEntering == 0 && buttonPressed == 0) {
 							GameController.GetInstance().AddPassangerMoney();
 						}
 
@@ -907,9 +907,7 @@ public class Vehicle : MonoBehaviour {
 
 		case UIButtonFunction.BusAction.DOOROPEN:
 
-			// Opening does not check isOpen, so a repeated open on the same door still raises both
-			// counters.
-			if(doorIndex > -1 && doors.Length > doorIndex) {
+			if(doorIndex > -1 && doors.Length > doorIndex && _onBusStop && !doors[doorIndex].isOpen) {
 				doors[doorIndex].Open();
 				GameEvents.GetInstance().VehicleDoorOpen(doors[doorIndex]);
 				
@@ -961,7 +959,7 @@ public class Vehicle : MonoBehaviour {
 						}
 					}
 					buttonPressed--;
-					if(_currentPassangersEntering == 0 && buttonPressed == 0) {
+					if(_onBusStop && _currentPassangersEntering == 0 && buttonPressed == 0) {
 						GameController.GetInstance().AddPassangerMoney();
 					}
 				}

@@ -138,6 +138,30 @@ public class KneelingTests : LineScene
         Assert.All(bus.doors, d => Assert.False(d.isLowered || d.isPlatformOpen || d.isOpen));
         Assert.Equal("PlatformClose", bus.platform.currentState);
     }
+
+    [Theory]
+    [InlineData("DOOROPEN", "DOORCLOSE")]
+    [InlineData("SUSPENSION", "SUSPENSION")]
+    [InlineData("PLATFORMOUT", "PLATFORMIN")]
+    public void OnTheRoadButtonsPayNothingAndASecondOpenTapAtAStopChangesNothing(string open, string close)
+    {
+        StartLine();
+        for (int stop = 0; stop < 2; stop++)
+        {
+            scene.Tap(open);
+            GameScene.Frames(2);
+            scene.Tap(close);
+            GameScene.Frames(2);
+            Assert.True(game.isTimeActive);
+            Arrive(scene.stops[stop]);
+            Board();
+            GameScene.Frames(10);
+            scene.Tap("DOOROPEN");
+            scene.Tap("DOORCLOSE");
+            scene.ExitZone(scene.stops[stop]);
+        }
+        Assert.Equal(new[] { 100, 100 }, paid);
+    }
 }
 
 public class StopZoneTests : LineScene

@@ -280,6 +280,7 @@ public class BusNPC : MonoBehaviour
             }
             else
             {
+                if(!isEntering && _door == door) GameEvents_OnPassengersExitEnd();
                 if(isEntering && _door == door)
                 { 
                     _isActive = true;
@@ -485,10 +486,23 @@ public class BusNPC : MonoBehaviour
 
                         // Reaching the door from outside: claims a seat, parents the passenger to
                         // the vehicle body and switches to local-space targets along the seat
-                        // path.
+                        // path. With no free seat of its kind it stays at the stop instead.
                         if (!isInBus && isEntering)
                         {
                             _seat = _door.GetSeat(isOnWheel);
+                            if (_seat == null)
+                            {
+                                _door = null;
+                                _target = Vector3.zero;
+                                _isActive = false;
+                                isEntering = false;
+
+                                if (isOnWheel) animator.Play("SittingIdle");
+                                else animator.Play("Idle");
+
+                                _currentVehicle.PassangerEnterEnd();
+                                return;
+                            }
                             _seat.isAvailable = false;
                             pathCounter = 0;
 

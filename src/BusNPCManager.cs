@@ -28,10 +28,9 @@ public class BusNPCManager : MonoBehaviour
     {
         List<BusNPC> result = new List<BusNPC>();
         int maxPassangers = 5;
-        // Range with int bounds excludes the upper bound, so both values are always 1 and the
-        // checks on them always pass.
-        int hasOld = UnityEngine.Random.Range(1, 2);
-        int hasWheel = UnityEngine.Random.Range(1, 2);
+        // Range with int bounds excludes the upper bound, so each value is 0 or 1.
+        int hasOld = UnityEngine.Random.Range(0, 2);
+        int hasWheel = UnityEngine.Random.Range(0, 2);
 
         // At most one elderly and one wheelchair passenger are taken first, then normal ones fill
         // up to five in total.

@@ -247,9 +247,9 @@ public class Vehicle : MonoBehaviour {
 	}
 
 	private void GameEvents_OnPassengersExitEnd() {
-		// At the last stop nobody boards, so finishing the exit also ends the enter phase for the
-		// current line.
-		if(GameController.GetInstance().currentBusStop.isLast) {
+		// When nobody is ready to board, as at the last stop, finishing the exit also ends the enter
+		// phase for the current line.
+		if(GameController.GetInstance().currentBusStop.isLast || passangersReadyToEnter == 0) {
 			GameEvents.GetInstance().PassengersEnterEnd(GameController.GetInstance().currentLine);
 		}
 	}
@@ -909,7 +909,6 @@ public class Vehicle : MonoBehaviour {
 
 			if(doorIndex > -1 && doors.Length > doorIndex && _onBusStop && !doors[doorIndex].isOpen) {
 				doors[doorIndex].Open();
-				GameEvents.GetInstance().VehicleDoorOpen(doors[doorIndex]);
 				
 				if(newDoors != null && newDoors.Length > 0) {
 					for(int i = doorIndex * 2; i <= (doorIndex * 2) + 1; i++) {
@@ -926,6 +925,7 @@ public class Vehicle : MonoBehaviour {
 					Deactivate(); 
 					GameEvents.GetInstance().PassengersEnterStart();
 				}
+				GameEvents.GetInstance().VehicleDoorOpen(doors[doorIndex]);
 
 				buttonPressed++;
 				_doorsOpen ++;

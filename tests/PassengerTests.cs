@@ -10,10 +10,19 @@ public class PassengerTests : LineScene
         return scene.bus.GetComponentsInChildren<BusNPC>().Where(n => n.isSitting).ToArray();
     }
 
+    void OpenBackDoor()
+    {
+        UIButtonFunction backDoor = GameScene.Add<UIButtonFunction>("BackDoorOpen", scene.controllers.transform);
+        backDoor.busAction = UIButtonFunction.BusAction.DOOROPEN;
+        backDoor.doorIndex = 1;
+        scene.Tap(backDoor);
+    }
+
     [Fact]
     public void ElderlyWaitForTheKneelAndWheelchairForThePlatformDoor()
     {
         scene.line.elderlyPassengers = scene.line.disabledPassengers = true;
+        Random.InitState(0);
         StartLine();
         BusNPC[] waiting = scene.stops[0].npcs;
         Assert.True(waiting[0].isOld && waiting[1].isOnWheel);
@@ -24,10 +33,7 @@ public class PassengerTests : LineScene
         scene.Tap("SUSPENSION");
         GameScene.Frames(20);
         Assert.Contains(waiting[0], Aboard());
-        UIButtonFunction backDoor = GameScene.Add<UIButtonFunction>("BackDoorOpen", scene.controllers.transform);
-        backDoor.busAction = UIButtonFunction.BusAction.DOOROPEN;
-        backDoor.doorIndex = 1;
-        scene.Tap(backDoor);
+        OpenBackDoor();
         GameScene.Frames(20);
         Assert.DoesNotContain(waiting[1], Aboard());
         scene.Tap("PLATFORMOUT");
@@ -38,13 +44,15 @@ public class PassengerTests : LineScene
     }
 
     [Theory]
-    [InlineData(false, false, 0, 0)]
-    [InlineData(true, false, 1, 0)]
-    [InlineData(true, true, 1, 1)]
-    public void AStopGetsFiveRidersElderlyAndWheelchairFirstWhenTheLineAllows(bool elderly, bool wheel, int old, int onWheel)
+    [InlineData(false, false, 0, 0, 0)]
+    [InlineData(true, false, 0, 1, 0)]
+    [InlineData(true, true, 0, 1, 1)]
+    [InlineData(true, true, 3, 0, 1)]
+    public void AStopGetsFiveRidersDrawnElderlyAndWheelchairFirstWhenTheLineAllows(bool elderly, bool wheel, int seed, int old, int onWheel)
     {
         scene.line.elderlyPassengers = elderly;
         scene.line.disabledPassengers = wheel;
+        Random.InitState(seed);
         StartLine();
         BusNPC[] waiting = scene.stops[0].npcs;
         Assert.Equal(5, waiting.Length);
@@ -54,22 +62,48 @@ public class PassengerTests : LineScene
     }
 
     [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void RidersTheBusCannotTakeStayAndTheStopIsPaidWithoutThem(bool elderly)
+    [InlineData(true, 11, 4)]
+    [InlineData(false, 11, 4)]
+    [InlineData(false, 3, 3)]
+    public void RidersTheBusCannotTakeOrSeatStayAndTheStopIsPaidWithoutThem(bool elderly, int freeSeats, int aboard)
     {
         scene.line.elderlyPassengers = elderly;
         scene.line.disabledPassengers = !elderly;
         scene.bus.canBeLowered = !elderly;
         if (!elderly) scene.bus.platform = null;
+        foreach (BusSeatPoint seat in scene.bus.GetComponentsInChildren<BusSeatPoint>().Skip(freeSeats)) seat.isAvailable = false;
+        Random.InitState(0);
         StartLine();
         Arrive(scene.stops[0]);
         Board();
         GameScene.Frames(10);
         scene.Tap("DOORCLOSE");
         Assert.Equal(new[] { 100 }, paid);
-        Assert.Equal(4, Aboard().Length);
+        Assert.Equal(aboard, Aboard().Length);
+        Assert.Equal(5 - aboard, scene.stops[0].npcs.Count(n => n.isInUse && !n.isInBus));
         Assert.False(scene.stops[0].npcs[0].isInBus);
+    }
+
+    [Fact]
+    public void RidersWaitingAtTheShutBackDoorBoardWhenItOpens()
+    {
+        StartLine();
+        Arrive(scene.stops[0]);
+        Board();
+        GameScene.Frames(10);
+        scene.Tap("DOORCLOSE");
+        scene.ExitZone(scene.stops[0]);
+        GameScene.Frames(2);
+        scene.bus.transform.position = scene.stops[1].transform.position + new Vector3(-5, 0, 8);
+        scene.EnterZone(scene.stops[1]);
+        Random.InitState(6);
+        scene.Tap("DOOROPEN");
+        GameScene.Frames(5);
+        Assert.Equal(5, Aboard().Length);
+        OpenBackDoor();
+        WaitBoarded();
+        GameScene.Frames(10);
+        Assert.Equal(10, Aboard().Length);
     }
 
     [Fact]

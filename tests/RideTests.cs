@@ -105,6 +105,25 @@ public class ClockTests : LineScene
         GameScene.Frames(100, 1);
         Assert.Equal(100, game.satisfaction);
     }
+
+    [Fact]
+    public void AStopWithNobodyToBoardEndsBoardingWhenTheExitsEndAndTheClockRunsOn()
+    {
+        scene.npcs.normalPool = new BusNPC[0];
+        StartLine();
+        for (int stop = 0; stop < 2; stop++)
+        {
+            Arrive(scene.stops[stop]);
+            scene.Tap("DOOROPEN");
+            GameScene.Frames(3);
+            scene.Tap("DOORCLOSE");
+            float closed = game.time;
+            GameScene.Frames(5);
+            Assert.Equal(closed + 4.5, game.time, 0.2);
+            scene.ExitZone(scene.stops[stop]);
+        }
+        Assert.Equal(new[] { 100, 100 }, paid);
+    }
 }
 
 public class KneelingTests : LineScene

@@ -226,7 +226,12 @@ namespace UnityEngine
 
     public static class Random
     {
-        static readonly System.Random random = new System.Random();
+        static System.Random random = new System.Random();
+
+        public static void InitState(int seed)
+        {
+            random = new System.Random(seed);
+        }
 
         public static int Range(int min, int max)
         {

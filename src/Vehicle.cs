@@ -247,9 +247,9 @@ public class Vehicle : MonoBehaviour {
 	}
 
 	private void GameEvents_OnPassengersExitEnd() {
-		// When nobody is ready to board, as at the last stop, finishing the exit also ends the enter
-		// phase for the current line.
-		if(GameController.GetInstance().currentBusStop.isLast || passangersReadyToEnter == 0) {
+		// When nobody is ready to board the driven bus, as at the last stop, finishing the exit also
+		// ends the enter phase for the current line.
+		if(GameController.GetInstance().currentBusStop.isLast || isActive && passangersReadyToEnter == 0) {
 			GameEvents.GetInstance().PassengersEnterEnd(GameController.GetInstance().currentLine);
 		}
 	}

@@ -9,6 +9,7 @@ public abstract class LineScene : IDisposable
 {
     protected readonly GameScene scene = GameScene.Build();
     protected readonly List<int> paid = new List<int>();
+    protected readonly List<GameObject> built = new List<GameObject>();
     protected GameController game { get { return scene.game; } }
     protected LinesPanel panel { get { return scene.linesPanel; } }
 
@@ -77,6 +78,7 @@ public abstract class LineScene : IDisposable
     public void Dispose()
     {
         GameEvents.OnBusStopDone -= Paid;
+        foreach (GameObject go in built) UnityEngine.Object.Destroy(go);
         Input.SetMouseButton(0, false);
         scene.Unload();
     }

@@ -124,6 +124,20 @@ public class ClockTests : LineScene
         }
         Assert.Equal(new[] { 100, 100 }, paid);
     }
+
+    [Fact]
+    public void AParkedBusLeavesTheClockHeldWhileTheDrivenBusBoards()
+    {
+        VehicleTests.Bus(scene, built, "Parked", false);
+        StartLine();
+        Arrive(scene.stops[0]);
+        scene.Tap("DOOROPEN");
+        GameScene.Frames(2);
+        Assert.False(game.isTimeActive);
+        WaitBoarded();
+        scene.Tap("DOORCLOSE");
+        Assert.Equal(new[] { 100 }, paid);
+    }
 }
 
 public class KneelingTests : LineScene

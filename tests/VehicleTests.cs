@@ -31,6 +31,11 @@ public class VehicleTests : IDisposable
     /// </summary>
     Vehicle Bus(string name, bool trailer)
     {
+        return Bus(scene, built, name, trailer);
+    }
+
+    internal static Vehicle Bus(GameScene scene, List<GameObject> built, string name, bool trailer)
+    {
         GameObject go = new GameObject(name);
         go.SetActive(false);
         built.Add(go);

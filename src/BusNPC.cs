@@ -319,12 +319,12 @@ public class BusNPC : MonoBehaviour
     }
 
     /// <summary>
-    /// Only passengers already seated at the end of a stop are counted and marked ready to leave,
-    /// so nobody gets off at the stop where they boarded.
+    /// Passengers inside the bus with a seat at the end of a stop, seated or still walking to it,
+    /// are counted and marked ready to leave, so nobody gets off at the stop where they boarded.
     /// </summary>
     void GameEvents_OnBusStopDone(float time, int coins)
     {
-        if (isInUse && !isEntering)
+        if (isInUse)
         {
             if (isInBus && _seat != null)
             {

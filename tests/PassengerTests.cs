@@ -107,6 +107,26 @@ public class PassengerTests : LineScene
     }
 
     [Fact]
+    public void RidersStillWalkingToTheirSeatWhenTheStopIsPaidGetOffAtTheLastStop()
+    {
+        StartLine();
+        for (int stop = 0; stop < 2; stop++)
+        {
+            Arrive(scene.stops[stop]);
+            Board();
+            if (stop == 0) GameScene.Frames(10);
+            scene.Tap("DOORCLOSE");
+            if (stop == 1) Assert.Contains(scene.bus.GetComponentsInChildren<BusNPC>(), n => n.isEntering);
+            scene.ExitZone(scene.stops[stop]);
+            GameScene.Frames(20);
+        }
+        Arrive(scene.stops[2]);
+        scene.Tap("DOOROPEN");
+        GameScene.Frames(30);
+        Assert.Empty(scene.bus.GetComponentsInChildren<BusNPC>());
+    }
+
+    [Fact]
     public void SeatPathRunsFromTheDoorNodeToTheSeatInBusPoints()
     {
         Transform bus = scene.bus.transform;

@@ -91,6 +91,7 @@ public class BusNPC : MonoBehaviour
     void OnEnable()
     {
         animator = GetComponent<Animator>();
+        isCasting = true;
         GameEvents.OnVehicleEnterBusStop += HandleOnVehicleEnterBusStop;
         GameEvents.OnBusStopDone += GameEvents_OnBusStopDone;
         GameEvents.OnVehicleDoorOpen += GameEvents_OnVehicleDoorOpen;
@@ -444,7 +445,7 @@ public class BusNPC : MonoBehaviour
 
                 // Once inside, door and ramp state no longer matter, so a passenger heading back
                 // out is not stopped by a closed door.
-                if (isInBus && isEntering) allowed = true;
+                if (isInBus) allowed = true;
 
                 if (allowed)
                 {

@@ -32,7 +32,9 @@ public class BusSeatPoint : MonoBehaviour
         
         BusPathPoints firstPoint = door.pathPointData;
 
-        bool isDone = GetNextPath(firstPoint, searchWheel);
+        bool isDone = Array.IndexOf(firstPoint.seatPointsData, this) > -1 && forWheelChair == searchWheel;
+        if (isDone) path.Add(GameController.GetInstance().currentVehicle.engine.transform.InverseTransformPoint(transform.position));
+        else isDone = GetNextPath(firstPoint, searchWheel);
         if (isDone) path.Add(GameController.GetInstance().currentVehicle.engine.transform.InverseTransformPoint(firstPoint.transform.position));
 
         path.Reverse();

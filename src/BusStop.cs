@@ -78,8 +78,12 @@ public class BusStop : MonoBehaviour
 
     void HandleOnBusLineSelected (BusLine busLine)
     {
-        // Before a vehicle is chosen initScale is still zero, so this scale stays zero until the
-        // first vehicle selection records the real size.
+        // Before any vehicle is chosen the real size is recorded here, for a selection to restore.
+        if(initScale == Vector3.zero)
+        {
+            initScale = mapMark.transform.localScale;
+        }
+
         mapMark.transform.localScale = initScale / 3;
     }
 

@@ -71,6 +71,9 @@ public class LinesPanel : MonoBehaviour {
         GameEvents.OnBusLineSelected += HandleOnBusLineSelected;
         GameEvents.OnBusLineFocus += HandleOnBusLineFocus;
 
+        foreach (var item in uiList) {
+            if (item != null) Destroy(item.gameObject);
+        }
         uiList = new List<RectTransform>();
         scrollPages = new ScrollPages<RectTransform>();
 
@@ -194,12 +197,12 @@ public class LinesPanel : MonoBehaviour {
                 endButtons.SetActive(false);
             }
 
-            // This runs last and overrides startButtons on the level alone. It decides the final
-            // state of the start buttons.
+            // This runs last: a level lock hides the start buttons, and they show again only when
+            // the end buttons are hidden.
             if (busLine.LevelReq > GameController.GetInstance().currentProfile.GetLevel()) {
                 startButtons.SetActive(false);
             }
-            else {
+            else if (!endButtons.activeSelf) {
                 startButtons.SetActive(true);
             }
         }
@@ -241,11 +244,11 @@ public class LinesPanel : MonoBehaviour {
             endButtons.SetActive(false);
         }
 
-        // As on focus, the level check has the last word on the start buttons.
+        // As on focus, a level lock hides the start buttons, and the end buttons keep them hidden.
         if (busLine.LevelReq > GameController.GetInstance().currentProfile.GetLevel()) {
             startButtons.SetActive(false);
         }
-        else {
+        else if (!endButtons.activeSelf) {
             startButtons.SetActive(true);
         }
     }

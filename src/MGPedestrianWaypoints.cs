@@ -76,7 +76,7 @@ public class MGPedestrianWaypoints : MonoBehaviour {
                 }
                 else
                 {
-                    Gizmos.DrawLine(last.transform.position, waypoints[i].transform.position);
+                    if (waypoints[i] != null) Gizmos.DrawLine(last.transform.position, waypoints[i].transform.position);
                     last = waypoints[i];
                 }
             }

@@ -110,6 +110,7 @@ public class Vehicle : MonoBehaviour {
 	private Material _tmpGlassMat; 
 
 	private int buttonPressed;
+	private bool _platformOut;
 
 	void Awake() {
 		Physics.IgnoreLayerCollision (LayerMask.NameToLayer ("Player"), LayerMask.NameToLayer ("StreetCollider"));
@@ -255,9 +256,9 @@ public class Vehicle : MonoBehaviour {
 	}
 
 	void GameEvents_OnVehicleDoorOpen(BusDoorPoint door) {
-		// If the bus is empty when a door opens, the exit phase ends at once, so boarding can
+		// If the driven bus is empty when a door opens, the exit phase ends at once, so boarding can
 		// proceed without waiting for anyone to leave.
-		if(_currentPassangers == 0) {
+		if(isActive && _currentPassangers == 0) {
 			GameEvents.GetInstance().PassengersExitEnd();
 		}
 	}
@@ -267,6 +268,7 @@ public class Vehicle : MonoBehaviour {
 	}
 
 	private void GameEvents_OnGameRestart() {
+		if(this != GameController.GetInstance().currentVehicle) return;
 		
 		Garage garage = GameObject.FindObjectOfType<Garage>();
 
@@ -274,7 +276,7 @@ public class Vehicle : MonoBehaviour {
 		transform.rotation = garage.spawnPoint.rotation;
 
 		// Engine and trailer local poses are restored only for a split rig, from values saved when
-		// this vehicle was selected. A vehicle never selected gets zero values here.
+		// this vehicle was selected.
 		if(engine.transform != transform) {
 			engine.transform.localPosition = currentLocPosFront;
 			trailer.transform.localPosition = currentLocPosBack;
@@ -937,10 +939,11 @@ public class Vehicle : MonoBehaviour {
 			break;
 
 		case UIButtonFunction.BusAction.PLATFORMOUT:
-			if(platform != null) {
+			if(platform != null && !_platformOut) {
+					_platformOut = true;
 					platform.CrossFade("PlatformOpen",0.5f);
-					// Platform out and in always move buttonPressed by one, with no check on the
-					// platform's current state.
+					// Platform out and in move buttonPressed by one only when the platform's state
+					// changes.
 					buttonPressed++;
 					for(int i = 0; i < doors.Length; i++) {
 						if(doors[i].isForWheel) {
@@ -951,7 +954,8 @@ public class Vehicle : MonoBehaviour {
 			break;
 
 		case UIButtonFunction.BusAction.PLATFORMIN:
-			if(platform != null) {
+			if(platform != null && _platformOut) {
+					_platformOut = false;
 					platform.CrossFade("PlatformClose", 0.5f);
 					for(int i = 0; i < doors.Length; i++) {
 						if(doors[i].isForWheel) {

@@ -65,7 +65,8 @@ public class DriveLineTest : IDisposable
         Assert.False(game.gameStarted);
         Assert.False(scene.stops[3].collider.activeSelf);
         Assert.Equal(scene.garage.spawnPoint.position, scene.bus.transform.position);
-        Assert.True(scene.linesPanel.endButtons.activeSelf);
+        GameScene.Frames(0.5f);
+        Assert.True(scene.linesPanel.endButtons.activeSelf && !scene.linesPanel.startButtons.activeSelf);
         Assert.Equal(300, scene.lines.coins);
     }
 }

@@ -142,6 +142,8 @@ public class PassengerTests : LineScene
         Assert.Equal(2, wheel.GetPath(scene.bus.doors[1], true).Count);
         Assert.Empty(wheel.GetPath(scene.bus.doors[1]));
         Assert.Empty(back.GetPath(scene.bus.doors[0], true));
+        aisle[0].seatPointsData = new[] { wheel };
+        Assert.Equal(2, wheel.GetPath(scene.bus.doors[0], true).Count);
     }
 
     [Fact]

@@ -137,6 +137,11 @@ public class ClockTests : LineScene
         WaitBoarded();
         scene.Tap("DOORCLOSE");
         Assert.Equal(new[] { 100 }, paid);
+        scene.ExitZone(scene.stops[0]);
+        GameScene.Frames(2);
+        Arrive(scene.stops[1]);
+        scene.Tap("DOOROPEN");
+        Assert.DoesNotContain(scene.stops[1].npcs, n => n.isEntering);
     }
 }
 
@@ -151,11 +156,13 @@ public class KneelingTests : LineScene
         Vehicle bus = scene.bus;
         StartLine();
         Arrive(scene.stops[0]);
+        scene.Tap("PLATFORMIN");
         scene.Tap("SUSPENSION");
         GameScene.Frames(2);
         Assert.All(bus.doors, d => Assert.True(d.isLowered));
         Assert.All(bus.movableWheels, w => Assert.Equal(0.02f, w.suspensionTravel, 3));
         Assert.True(bus.GetComponent<Rigidbody>().isKinematic);
+        scene.Tap("PLATFORMOUT");
         scene.Tap("PLATFORMOUT");
         Assert.Equal("PlatformOpen", bus.platform.currentState);
         Assert.True(bus.doors[1].isPlatformOpen && !bus.doors[0].isPlatformOpen);

@@ -58,6 +58,8 @@ public class RouteMenuTests : LineScene
         scene.lines.lines = new[] { scene.line, more[0], more[1] };
         OpenMenu();
         panel.Back();
+        panel.gameObject.SetActive(false);
+        panel.gameObject.SetActive(true);
         OpenMenu();
         Assert.Equal(3, panel.levelsContent.childCount);
         Transform strip = panel.levelsContent;

@@ -176,4 +176,13 @@ public class SettingsTasksWalkersTests : IDisposable
         Assert.Equal(new Vector3(middle, 1, 1), mark.middle.transform.localScale);
         Assert.Equal(new Vector3(1.7f, length, 4), mark.collider.size);
     }
+
+    [Fact]
+    public void AMapMarkShrunkForALineBeforeAnyBusIsChosenGetsItsSizeBack()
+    {
+        scene.game.SetSlot(scene.game.gameProfiles.profiles[0]);
+        GameEvents.GetInstance().BusLineSelected(scene.line);
+        scene.linesPanel.Show();
+        Assert.Equal(new Vector3(3, 3, 3), scene.stops[0].mapMark.transform.localScale);
+    }
 }

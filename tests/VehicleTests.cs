@@ -283,11 +283,12 @@ public class VehicleTests : IDisposable
         Assert.Equal((0, "Untagged", 0, true), (bus.collisionCounter, car.tag, bus.obstacles.Count, body.isKinematic));
         Assert.Equal((Vector3.zero, Vector3.zero, Quaternion.identity), (body.velocity, body.angularVelocity, bus.transform.rotation));
 
-        Transform spawn = scene.garage.spawnPoint;
+        Transform spawn = scene.garage.spawnPoint, parked = Bus("Parked", false).transform;
         spawn.position = new Vector3(-20, 0, 5);
         spawn.rotation = Quaternion.Euler(0, 180, 0);
         GameEvents.GetInstance().GameRestart();
         Assert.Equal((spawn.position, spawn.rotation), (bus.transform.position, bus.transform.rotation));
+        Assert.Equal(Vector3.zero, parked.position);
     }
 
     [Fact]

@@ -307,7 +307,7 @@ public class GameController : MonoBehaviour
 
 		DontDestroyOnLoad(gameObject);
 
-        if (MGDevice.graphicsApi.ToString().StartsWith("Metal"))
+        if (SystemInfo.graphicsDeviceType.ToString().StartsWith("Metal"))
         {
             GameSettings.GetInstance().SetGraphicsQuality(2);
         }

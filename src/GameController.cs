@@ -312,7 +312,7 @@ public class GameController : MonoBehaviour
             GameSettings.GetInstance().SetGraphicsQuality(2);
         }
 
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		MGPaymentSystem.getInstance().store = store;
 		MGPaymentListener.getInstance().store = store;
 		MGPaymentListener.getInstance().Init();

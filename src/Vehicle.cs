@@ -778,7 +778,7 @@ public class Vehicle : MonoBehaviour {
 
 			MGAIController enemy = col.gameObject.GetComponent<MGAIController>();
 			if(enemy == null && col.gameObject.transform.parent != null) {
-				enemy = (MGAIController) col.gameObject.transform.parent.GetComponent<MGAIController>();
+				enemy = col.gameObject.transform.parent.GetComponent<MGAIController>();
 			}
 
 			// Each object counts only once, because it is retagged Obstacle_Done on first contact.

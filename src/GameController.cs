@@ -120,8 +120,8 @@ public class GameController : MonoBehaviour
 		GameEvents.OnBusLineFinish += HandleOnBusLineFinish;
 		GameEvents.OnPassengersEnterStart += HandleOnPassengersEnterStart;
 		GameEvents.OnPassengersEnterEnd += HandleOnPassengersEnterEnd;
-		GameEvents.OnVehicleWipersTurnOn += VehicleWipersTunrOn;
-		GameEvents.OnVehicleWipersTurnOff += VehicleWipersTunrOff;
+		GameEvents.OnVehicleWipersTurnOn += VehicleWipersTurnOn;
+		GameEvents.OnVehicleWipersTurnOff += VehicleWipersTurnOff;
 		GameEvents.OnVehicleCollision += GameEvents_OnVehicleCollision;
 		GameEvents.OnVehicleLightTicket += GameEvents_OnVehicleLightTicket;
 
@@ -133,8 +133,8 @@ public class GameController : MonoBehaviour
 		GameEvents.OnBusLineFinish -= HandleOnBusLineFinish;
 		GameEvents.OnPassengersEnterStart -= HandleOnPassengersEnterStart;
 		GameEvents.OnPassengersEnterEnd -= HandleOnPassengersEnterEnd;
-		GameEvents.OnVehicleWipersTurnOn -= VehicleWipersTunrOn;
-		GameEvents.OnVehicleWipersTurnOff -= VehicleWipersTunrOff;
+		GameEvents.OnVehicleWipersTurnOn -= VehicleWipersTurnOn;
+		GameEvents.OnVehicleWipersTurnOff -= VehicleWipersTurnOff;
 		GameEvents.OnVehicleCollision -= GameEvents_OnVehicleCollision;
 		GameEvents.OnVehicleLightTicket -= GameEvents_OnVehicleLightTicket;
 	}
@@ -201,7 +201,7 @@ public class GameController : MonoBehaviour
 	/// Resets the opposite trigger first, so a stale queued trigger cannot flip the wipers straight
 	/// back. This reads currentVehicle, not the argument, so a vehicle must already be selected.
 	/// </summary>
-	public void VehicleWipersTunrOn(Vehicle vehicle)
+	public void VehicleWipersTurnOn(Vehicle vehicle)
 	{
 		if (currentVehicle.wipers != null)
 		{
@@ -209,7 +209,7 @@ public class GameController : MonoBehaviour
 			currentVehicle.wipers.SetTrigger("StartWipers");
 		}
 	}
-	public void VehicleWipersTunrOff(Vehicle vehicle)
+	public void VehicleWipersTurnOff(Vehicle vehicle)
 	{
 		if (currentVehicle.wipers != null)
 		{

@@ -58,12 +58,12 @@ public class LinesPanel : MonoBehaviour {
     public RectTransform linePanel;
 
     /// <summary>
-    /// uiList holds the line cards and uiList2 the stop rows. Both are destroyed before they are
-    /// rebuilt.
+    /// lineUIList holds the line cards and busStopUIList the stop rows. Both are destroyed before
+    /// they are rebuilt.
     /// </summary>
     private List<RectTransform> linePanelList = new List<RectTransform>();
-    private List<RectTransform> uiList = new List<RectTransform>();
-    private List<RectTransform> uiList2 = new List<RectTransform>();
+    private List<RectTransform> lineUIList = new List<RectTransform>();
+    private List<RectTransform> busStopUIList = new List<RectTransform>();
 
     void OnEnable() {
         GameEvents.OnVehicleSelectStart += HandleOnVehicleSelectStart;
@@ -71,10 +71,10 @@ public class LinesPanel : MonoBehaviour {
         GameEvents.OnBusLineSelected += HandleOnBusLineSelected;
         GameEvents.OnBusLineFocus += HandleOnBusLineFocus;
 
-        foreach (var item in uiList) {
+        foreach (var item in lineUIList) {
             if (item != null) Destroy(item.gameObject);
         }
-        uiList = new List<RectTransform>();
+        lineUIList = new List<RectTransform>();
         scrollPages = new ScrollPages<RectTransform>();
 
         // The content's position at enable time is taken as the resting position of the current
@@ -95,8 +95,8 @@ public class LinesPanel : MonoBehaviour {
         if (busLine != null) {
             currentBusLine = busLine;
 
-            // Destroyed rows stay in uiList2. Unity's null check skips them on later passes.
-            foreach (var item in uiList2) {
+            // Destroyed rows stay in busStopUIList. Unity's null check skips them on later passes.
+            foreach (var item in busStopUIList) {
                 if (item != null) Destroy(item.gameObject);
             }
 
@@ -164,7 +164,7 @@ public class LinesPanel : MonoBehaviour {
                     // SetParent keeps world scale by default, so the local scale is reset to one
                     // after parenting.
                     ui.GetComponent<RectTransform>().localScale = Vector3.one;
-                    uiList2.Add(ui);
+                    busStopUIList.Add(ui);
 
                     UIBusStop uiBusStop = ui.GetComponent<UIBusStop>();
                     uiBusStop.busStop = busStop;
@@ -279,10 +279,10 @@ public class LinesPanel : MonoBehaviour {
 
     public void Refresh() {
         // Old cards are destroyed before the new set is built.
-        foreach (var item in uiList) {
+        foreach (var item in lineUIList) {
             if (item != null) Destroy(item.gameObject);
         }
-        uiList.Clear();
+        lineUIList.Clear();
 
         List<BusLine> lines = LinesManager.GetInstance().GetLines().ToList<BusLine>();
 
@@ -290,7 +290,7 @@ public class LinesPanel : MonoBehaviour {
             RectTransform ui = Instantiate(linePrefab);
             ui.SetParent(levelsContent);
             ui.GetComponent<RectTransform>().localScale = Vector3.one;
-            uiList.Add(ui);
+            lineUIList.Add(ui);
 
             UILine uiLine = ui.GetComponent<UILine>();
             uiLine.busLine = line;
@@ -298,7 +298,7 @@ public class LinesPanel : MonoBehaviour {
         }
 
         // Page data is replaced only when scrollPages reports that it needs the new count.
-        if (scrollPages.needUpdateData(uiList.Count)) scrollPages.Data = uiList;
+        if (scrollPages.needUpdateData(lineUIList.Count)) scrollPages.Data = lineUIList;
 
         //SNAP TO CURRENT SELECTED LINE
         if (lines.Count > 0) StartCoroutine("SelectBusLine");

@@ -1000,10 +1000,10 @@ public class Vehicle : MonoBehaviour {
 	/// clamped and sDir is reset, so later wheels get one last step that frame. With travel 0.12
 	/// and one wheel, lowering takes 11 frames to reach 0.02.
 	/// </summary>
-	public void MoveSuspensionUpdate(SuspensionDir down) {
+	public void MoveSuspensionUpdate(SuspensionDir direction) {
 
 
-		if(down == SuspensionDir.DOWN) {
+		if(direction == SuspensionDir.DOWN) {
 			_down = true;
 			for(int i = 0; i < movableWheels.Length; i++) {
 
@@ -1019,7 +1019,7 @@ public class Vehicle : MonoBehaviour {
 				}
 			}
 			
-		}else if(down == SuspensionDir.UP) {
+		}else if(direction == SuspensionDir.UP) {
 			_down = false;
 			for(int i = 0; i < movableWheels.Length; i++) {
 				

@@ -136,9 +136,7 @@ public class BusNPC : MonoBehaviour
                 {
                     if (_currentVehicle.doors[i].isForWheel)
                     {
-                        float tDist = float.PositiveInfinity;
-                        tDist = Vector3.Distance(transform.position, _currentVehicle.doors[i].transform.position);
-                        distance = tDist;
+                        distance = Vector3.Distance(transform.position, _currentVehicle.doors[i].transform.position);
                         currentDoor = _currentVehicle.doors[i];
                     }
                 }

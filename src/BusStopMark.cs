@@ -27,9 +27,9 @@ public class BusStopMark : MonoBehaviour
                     collider.size = new Vector3(1.7f, 5.5f, 4);
                     break;
                 case 2:
-                    top.transform.localPosition = new Vector3(0, 0, 0);
+                    top.transform.localPosition = Vector3.zero;
                     bottom.transform.localPosition = new Vector3(-11.91414f, 0, 0);
-                    middle.transform.localScale = new Vector3(1, 1, 1);
+                    middle.transform.localScale = Vector3.one;
                     collider.size = new Vector3(1.7f, 4.5f, 4);
                     break;
                 case 3:
